@@ -40,6 +40,7 @@ public class Loading : MonoBehaviour {
 			t += Time.deltaTime;
 			float alpha = t / duration;
 			alpha = Mathf.Lerp (from, to, alpha);
+			canvas.alpha = alpha;
 
 			yield return null;
 		}

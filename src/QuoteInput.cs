@@ -15,8 +15,6 @@ public class QuoteInput : MonoBehaviour {
 	// When the user stops typing, we do recalculations
 	public void PutIntoBubble() {
 
-		string text = inputField.text;
-
 		// determine the maximum character length of a line and the total length
 		int maxLineLength = 22;
 		// Limits for the bubble: 22 characters per line, 45 in total.
@@ -26,6 +24,7 @@ public class QuoteInput : MonoBehaviour {
 		if (inputField.text.Length > maxLength) {
 			inputField.text = inputField.text.Substring (0, maxLength);
 		}
+		string text = inputField.text;
 
 		// Put a line break if string is too long
 		if (text.Length > maxLineLength) {

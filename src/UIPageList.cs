@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIPageList : MonoBehaviour {
+
+	public enum BoardType { Global, Friends, Top }
+}
