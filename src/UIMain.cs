@@ -63,7 +63,7 @@ public class UIMain : MonoBehaviour {
 	/// </summary>
 	public static void SetChar (JsonObject character) {
 		Execute ("SetChar", character, result =>
-			Data.loginResult.UserReadOnlyData["Char"] = new UserDataRecord () { Value = JsonWrapper.SerializeObject (character), LastUpdated = DateTime.UtcNow });
+			Data.loginResult.UserReadOnlyData["Char"] = new UserDataRecord () { Value = JsonWrapper.SerializeObject (character) });
 	}
 
 	static void StartFight (object result) {

@@ -13,19 +13,19 @@ using UnityEngine;
 namespace PlayFab.ClientModels {
 
 	public class StatisticModel { public string Name; public int Value; }
-	public class PlayerProfileModel { public string PlayerId; public string DisplayName; public DateTime? LastLogin; public List<StatisticModel> Statistics = new List<StatisticModel> (); }
+	public class PlayerProfileModel { public string DisplayName; public DateTime? LastLogin; public List<StatisticModel> Statistics = new List<StatisticModel> (); }
 	public class PlayerLeaderboardEntry { public string PlayFabId; public string DisplayName; public int Position; public PlayerProfileModel Profile; }
-	public class UserDataRecord { public string Value; public DateTime LastUpdated; }
+	public class UserDataRecord { public string Value; }
 	public class GetPlayerCombinedInfoRequestParams { public bool GetPlayerProfile; public bool GetUserReadOnlyData; }
 	public class GetPlayerCombinedInfoResultPayload { public PlayerProfileModel PlayerProfile; public Dictionary<string, UserDataRecord> UserReadOnlyData; }
 	public class LoginWithCustomIDRequest { public string CustomId; public bool? CreateAccount; public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
-	public class LoginResult { public string PlayFabId; public bool NewlyCreated; public GetPlayerCombinedInfoResultPayload InfoResultPayload; }
+	public class LoginResult { public string PlayFabId; public GetPlayerCombinedInfoResultPayload InfoResultPayload; }
 	public class GetTimeRequest { }
 	public class GetTimeResult { public DateTime Time; }
 	public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
-	public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
+	public class UpdateUserTitleDisplayNameResult { }
 	public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; }
-	public class ExecuteCloudScriptResult { public string FunctionName; public object FunctionResult; }
+	public class ExecuteCloudScriptResult { public object FunctionResult; }
 }
 
 namespace PlayFab {
@@ -54,15 +54,13 @@ namespace PlayFab {
 		// The account is made at its first login.
 		public static void LoginWithCustomID (LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) {
 			Debug.Log ("PlayFab: LoginWithCustomID " + request.CustomId);
-			bool created = !players.TryGetValue (request.CustomId, out current);
-			if (created)
+			if (!players.TryGetValue (request.CustomId, out current))
 				players[request.CustomId] = current = new Player ();
 			GetPlayerCombinedInfoRequestParams info = request.InfoRequestParameters;
 			resultCallback (new LoginResult {
 				PlayFabId = current.id,
-				NewlyCreated = created,
 				InfoResultPayload = new GetPlayerCombinedInfoResultPayload {
-					PlayerProfile = info?.GetPlayerProfile == true ? new PlayerProfileModel { PlayerId = current.id, DisplayName = current.displayName } : null,
+					PlayerProfile = info?.GetPlayerProfile == true ? new PlayerProfileModel { DisplayName = current.displayName } : null,
 					UserReadOnlyData = info?.GetUserReadOnlyData == true ? new Dictionary<string, UserDataRecord> (current.readOnlyData) : null
 				}
 			});
@@ -85,7 +83,7 @@ namespace PlayFab {
 				errorCallback (new PlayFabError { Error = PlayFabErrorCode.NameNotAvailable, ErrorMessage = "Name not available" });
 			else {
 				current.displayName = name;
-				resultCallback (new UpdateUserTitleDisplayNameResult { DisplayName = name });
+				resultCallback (new UpdateUserTitleDisplayNameResult ());
 			}
 		}
 
@@ -93,7 +91,7 @@ namespace PlayFab {
 			Debug.Log ("PlayFab: ExecuteCloudScript " + request.FunctionName + " " + JsonWrapper.SerializeObject (request.FunctionParameter));
 			executed.Add (request);
 			if (LoggedIn (errorCallback))
-				resultCallback (new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = server (request) });
+				resultCallback (new ExecuteCloudScriptResult { FunctionResult = server (request) });
 		}
 
 		static bool LoggedIn (Action<PlayFabError> errorCallback) {

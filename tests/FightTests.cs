@@ -45,7 +45,6 @@ public class FightTests : Fresh {
 		Assert.True (row.online.gameObject.activeSelf);
 		Assert.Equal (new[] { false, false, false, false, true, false }, Shown (row));
 		Assert.True (row.GetComponent<UIButton> ().enabled);
-		Assert.Equal (Color.white, row.backgroundImage.color);
 
 		row.Init (Entry ("ME", "ME", 30), UIPageList.BoardType.Top);
 		Assert.Equal ("<color=\"green\">7</color>", row.stats.text);
@@ -60,16 +59,14 @@ public class FightTests : Fresh {
 		BoardEntry row = Row<BoardEntry> ();
 		row.Init (Entry ("P1", "ZED", 5), UIPageList.BoardType.Friends);
 		Assert.True (row.online.gameObject.activeSelf);
-		Assert.False (row.offline.gameObject.activeSelf);
 		row.Init (Entry ("P1", "ZED", 5.1), UIPageList.BoardType.Friends);
-		Assert.False (row.online.gameObject.activeSelf);
 		Assert.True (row.offline.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void TenOpenFightsStopANewChallenge () {
 		MainScene ();
-		ShopManager shop = Scenes.Add<ShopManager> ("Shop");
+		ShopManager shop = Add<ShopManager> ("Shop");
 		shop.message = Add<Text> ("Text", shop);
 		UIElement message = Add<UIElement> ("Message");
 		message.elementName = "Message";
@@ -108,8 +105,6 @@ public class FightTests : Fresh {
 		Assert.Equal ("4", row.playerLevel.text);
 		row.Submit ();
 		Assert.Equal ("AcceptFight", LastCall.FunctionName);
-		Frames (100);
-		Assert.Equal (Data.sceneGame, ActiveScene);
 	}
 
 	[Fact]

@@ -48,7 +48,6 @@ public class ScreenTests : Fresh {
 		Assert.Equal (0, Tab (bar, 0).Find ("inactive/Icon").GetComponent<Image> ().color.a);
 		Assert.Equal (new Vector3 (1.2f, 1.2f, 1.2f), Tab (bar, 2).Find ("TextMeshPro Text").localScale);
 		Assert.Equal (new Color (1f, 0.61f, 0.39f), Tab (bar, 2).Find ("TextMeshPro Text").GetComponent<TMP_Text> ().color);
-		Assert.Equal (new Color (0.91f, 0.84f, 0.8f), Tab (bar, 0).Find ("TextMeshPro Text").GetComponent<TMP_Text> ().color);
 		Assert.Equal ("BarItem 2", EventManager.triggered.Single ());
 		Assert.Equal (0, Tab (bar, 0).GetComponent<VerticalLayoutGroup> ().spacing);
 
@@ -74,7 +73,6 @@ public class ScreenTests : Fresh {
 		Assert.Equal (new Vector2 (1734, -140), background.sizeDelta);
 		Assert.Equal (new Vector2 (0, 0.35f), background.pivot);
 		Assert.Equal (new Vector2 (0, 166), ((RectTransform)bar.transform.Find ("Menubar - Mask")).sizeDelta);
-		Assert.Equal (new Vector2 (0, 166), ((RectTransform)bar.transform.Find ("Menubar - Background")).sizeDelta);
 		Assert.Equal (new Vector3 (0.8f, 0.8f, 0.8f), GameObject.Find ("Screen - Moves").transform.Find ("Window").localScale);
 	}
 

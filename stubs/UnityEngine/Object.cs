@@ -20,7 +20,6 @@ namespace UnityEngine {
 		public static bool operator != (Object a, Object b) => !(a == b);
 		public override bool Equals (object o) => ReferenceEquals (this, o);
 		public override int GetHashCode () => base.GetHashCode ();
-		public override string ToString () => name;
 
 		public static void Destroy (Object obj) {
 			if (!obj)
@@ -227,7 +226,7 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 		public Quaternion rotation;
 
-		public Transform parent { get => parentTransform; set => SetParent (value); }
+		public Transform parent => parentTransform;
 		public Transform root => parentTransform == null ? this : parentTransform.root;
 		public int childCount => children.Count;
 		public Transform GetChild (int index) => children[index];

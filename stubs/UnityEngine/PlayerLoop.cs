@@ -66,8 +66,7 @@ namespace UnityEngine {
 			if (m == null)
 				return;
 			try {
-				if (m.Invoke (c, args) is IEnumerator routine && c is MonoBehaviour mb)
-					mb.StartCoroutine (routine);
+				m.Invoke (c, args);
 			} catch (TargetInvocationException e) {
 				Debug.Log (e.InnerException);
 			}
@@ -114,7 +113,6 @@ namespace UnityEngine {
 				case WaitForEndOfFrame _: return endOfFrame;
 				case WaitForSeconds _: return Time.time >= c.until;
 				case AsyncOperation op: return op.isDone;
-				case Coroutine other: return other.done;
 				default: return Time.frameCount > c.frame;
 			}
 		}

@@ -14,7 +14,6 @@ namespace UnityEngine {
 		public static Vector2 zero => new Vector2 (0, 0);
 		public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
 		public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
-		public override string ToString () => $"({x}, {y})";
 	}
 
 	public struct Vector3 {
@@ -28,7 +27,6 @@ namespace UnityEngine {
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator / (Vector3 a, float d) => new Vector3 (a.x / d, a.y / d, a.z / d);
-		public override string ToString () => $"({x}, {y}, {z})";
 	}
 
 	public struct Quaternion {
@@ -40,7 +38,6 @@ namespace UnityEngine {
 		public float r, g, b, a;
 		public Color (float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color (1, 1, 1);
-		public override string ToString () => $"RGBA({r}, {g}, {b}, {a})";
 	}
 
 	public struct Rect {
