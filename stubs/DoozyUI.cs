@@ -38,8 +38,7 @@ namespace DoozyUI {
 		}
 
 		// Every live element of that name and category, shown or not.
-		static UIElement[] Elements (string elementName, string elementCategory) => GameObject.all.ToArray ()
-			.SelectMany (g => g.components.OfType<UIElement> ())
+		static UIElement[] Elements (string elementName, string elementCategory) => GameObject.AllComponents<UIElement> ()
 			.Where (e => e.elementName == elementName && e.elementCategory == elementCategory).ToArray ();
 	}
 }

@@ -70,7 +70,7 @@ namespace SIS {
 
 		// The shop's own item of that product; preview items aside.
 		public static IAPItem GetIAPItem (string id) =>
-			GameObject.all.ToArray ().SelectMany (g => g.components.OfType<IAPItem> ()).FirstOrDefault (i => !i.isPreview && i.productId == id);
+			GameObject.AllComponents<IAPItem> ().FirstOrDefault (i => !i.isPreview && i.productId == id);
 
 		// Sets the item's toggle from the selection.
 		public void Refresh (string id) {

@@ -30,6 +30,14 @@ public class FightTests : Fresh {
 		{ "LastUpdated", "2026-03-01T10:00:00" }
 	};
 
+	// A fight row on the main scene, as the fight list shows it.
+	static FightEntry FightRow (int type) {
+		MainScene ();
+		FightEntry row = Row<FightEntry> ();
+		row.Init ("P1", Record (type));
+		return row;
+	}
+
 	static bool[] Shown (DataEntry row) => row.status.Select (s => s.activeSelf).ToArray ();
 
 	[Fact]
@@ -89,9 +97,7 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void FightRowShowsTheFightAndAReceivedOneIsAccepted () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (0));
+		FightEntry row = FightRow (0);
 		Assert.Equal (new[] { true, false, false, false, false, false }, Shown (row));
 		Assert.Equal (row.statusBackgroundColors[0], row.statusBackgroundImage.color);
 		Assert.Equal ("ZED", row.playerName.text);
@@ -109,10 +115,8 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void TheTutorialsFakeFightNeedsNoServer () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
+		FightEntry row = FightRow (1);
 		row.isFake = true;
-		row.Init ("P1", Record (1));
 		row.Submit ();
 		Assert.Empty (PlayFabClientAPI.executed);
 		Assert.Same (Game.beanSettings.order, Data.battleData["Moves"]);
@@ -122,9 +126,7 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void AFinishedFightIsWatchedAfterARewardedAd () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (3));
+		FightEntry row = FightRow (3);
 		row.Submit ();
 		Frames (1);
 		Assert.Equal (1, AudioListener.volume);
@@ -139,9 +141,7 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void WithNoAdIn15SecondsTheMatchCannotBeLoaded () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (3));
+		FightEntry row = FightRow (3);
 		IronSource.Agent.available = false;
 		row.Submit ();
 		Assert.Equal (Data.GetError ("1200"), WindowText);
@@ -154,9 +154,7 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void AnAdNotWatchedToTheEndGivesNoFight () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (3));
+		FightEntry row = FightRow (3);
 		IronSource.Agent.playerSkips = true;
 		row.Submit ();
 		Frames (90);
@@ -168,9 +166,7 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void ASelectedRowOpensItsMenu () {
-		MainScene ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (1));
+		FightEntry row = FightRow (1);
 		row.Select ();
 		Assert.Same (row, CombatUI.selectedEntry);
 		Assert.Equal ("Select", EventManager.triggered.Last ());
@@ -298,10 +294,8 @@ public class FightTests : Fresh {
 
 	[Fact]
 	public void OnTheFirstTabASelectedRowPutsTheDefencesFirstAndIsSubmitted () {
-		MainScene ();
+		FightEntry row = FightRow (1);
 		CombatUI combat = Combat ();
-		FightEntry row = Row<FightEntry> ();
-		row.Init ("P1", Record (1));
 		row.Select ();
 		combat.Appear ();
 		Assert.Equal ("DEFENSE", combat.title.text);

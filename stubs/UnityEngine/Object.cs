@@ -129,6 +129,9 @@ namespace UnityEngine {
 				AddComponent (type);
 		}
 
+		// Every component of that type on a live object, active or not.
+		internal static T[] AllComponents<T> () => all.ToArray ().SelectMany (g => g.components.OfType<T> ()).ToArray ();
+
 		public static GameObject Find (string name) => all.FirstOrDefault (g => g.name == name && g.activeInHierarchy);
 
 		public T AddComponent<T> () where T : Component => (T)AddComponent (typeof (T));

@@ -20,7 +20,7 @@ namespace UnityEngine {
 			Time.frameCount++;
 			Time.time += Time.deltaTime;
 			SceneManager.Process ();
-			MonoBehaviour[] behaviours = GameObject.all.ToArray ().SelectMany (g => g.components.OfType<MonoBehaviour> ()).ToArray ();
+			MonoBehaviour[] behaviours = GameObject.AllComponents<MonoBehaviour> ();
 			foreach (MonoBehaviour b in behaviours)
 				if (!b.started && b.isActiveAndEnabled) {
 					b.started = true;
