@@ -102,6 +102,8 @@ public class AdManager : MonoBehaviour
 
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
+        // No close event follows a failed show, so the sound muted in ShowVideo comes back here.
+        AudioListener.volume = 1;
 
         if (error != null)
         {
@@ -121,7 +123,7 @@ public class AdManager : MonoBehaviour
 
     public static void ShowVideo()
     {
-        // Sound stays muted until the ad closes.
+        // Sound stays muted until the ad closes or fails to show.
         AudioListener.volume = 0;
         // Cleared before every show so a reward from an earlier ad is not reported for this one.
         shouldReward = false;

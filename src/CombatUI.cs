@@ -56,7 +56,7 @@ public class CombatUI : MonoBehaviour {
 			UIMain.SendFight (selectedUserId);
 			// Cleared so a later Confirm doesn't send another fight to the same user.
 			selectedUserId = string.Empty;
-		} else {
+		} else if (selectedEntry != null) {
 			selectedEntry.Submit ();
 
 			// Trigger tutorial event for fighting

@@ -102,12 +102,15 @@ public class Data
 
 	/// <summary>
 	/// Returns XP into the level, the XP span of the level, and their ratio rounded to 2 decimals.
-	/// For 45 XP that is 45−30 = 15, 60−30 = 30, and 0.5.
+	/// For 45 XP that is 45−30 = 15, 60−30 = 30, and 0.5. At the top level, 3600 XP gives 90, 90 and 1.
 	/// </summary>
 	public static float[] GetLevelPercentage(int totalXP) {
 		int level = GetLevel(totalXP);
 		int lvlMax = Mathf.Clamp(level - 1, 0, lvls.Length);
 		float xp = totalXP - lvls[lvlMax];
+		// The top level has no next threshold: its XP so far is its span, so the bar is full.
+		if (isMaxLevel(level))
+			return new float[] { xp, xp, 1 };
 		float xpNext = lvls[level] - lvls[lvlMax];
 		float procent = (float)Math.Round(xp / xpNext, 2);
 		return new float[] { xp, xpNext, procent };

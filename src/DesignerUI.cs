@@ -23,12 +23,15 @@ public class DesignerUI : MonoBehaviour {
 	/// </summary>
 	public IEnumerator Init() {
 		// Without a login result isInitialized stays false, so OnEnable never reapplies the
-		// selection.
+		// selection and OnDisable saves nothing.
 		if (Data.loginResult == null)
 			yield break;
 
 		// The data to be accessed
-		JsonObject data = (JsonObject)JsonWrapper.DeserializeObject(Data.loginResult.UserReadOnlyData["Char"].Value);
+		// A new player has no "Char" record yet, and keeps the defaults.
+		PlayFab.ClientModels.UserDataRecord saved;
+		Data.loginResult.UserReadOnlyData.TryGetValue("Char", out saved);
+		JsonObject data = saved == null ? null : (JsonObject)JsonWrapper.DeserializeObject(saved.Value);
 
 		if (data == null)
 			data = new JsonObject ();
@@ -125,9 +128,13 @@ public class DesignerUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Saves on every disable, including when the object is torn down.
+	/// Saves on every disable once Init has put the saved character on, including when the object is
+	/// torn down. Before that, saving would overwrite it.
 	/// </summary>
 	private void OnDisable() {
+		if (!isInitialized)
+			return;
+
 		// Save character
 		UIMain.SetChar(GetChar ());
 	}

@@ -11,6 +11,12 @@ public class Game : MonoBehaviour {
 	void Awake () {
 		self = this;
 	}
+
+	void OnDisable () {
+		// AudioManager's fall-short gate is reopened at the end of a coroutine that runs here and
+		// stops with this object.
+		AudioManager.fallShortSound = null;
+	}
 }
 
 public class BeanSettings {

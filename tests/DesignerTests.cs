@@ -43,11 +43,12 @@ public class DesignerTests : Fresh {
 
 	static Transform Worn (Bean bean, string slot) => bean.transform.Find (slot + "/Item");
 
-	static DesignerUI Designer (string saved, out Bean bean) {
+	// A null saved character is a new player's: no "Char" record yet.
+	static DesignerUI Designer (string saved, out Bean bean, int frames = 2) {
 		MainScene ();
-		Data.loginResult = new GetPlayerCombinedInfoResultPayload {
-			UserReadOnlyData = new Dictionary<string, UserDataRecord> { { "Char", new UserDataRecord { Value = saved } } }
-		};
+		Data.loginResult = new GetPlayerCombinedInfoResultPayload { UserReadOnlyData = new Dictionary<string, UserDataRecord> () };
+		if (saved != null)
+			Data.loginResult.UserReadOnlyData["Char"] = new UserDataRecord { Value = saved };
 		bean = Character ("Bean");
 		Shop (bean);
 		DesignerUI designer = Add<DesignerUI> ("Designer");
@@ -55,7 +56,7 @@ public class DesignerTests : Fresh {
 		designer.colorChanger = Add<ChangeColor> ("Color", designer);
 		designer.colorChanger.body = bean.GetComponent<SpriteMeshInstance> ();
 		designer.quoteField = Add<TMP_InputField> ("Quote", designer);
-		Frames (2);
+		Frames (frames);
 		return designer;
 	}
 
@@ -91,6 +92,25 @@ public class DesignerTests : Fresh {
 
 		ShopManager.SetToSelected (ShopManager.GetIAPItem ("hat_crown"));
 		designer.gameObject.SetActive (false);
+		designer.gameObject.SetActive (true);
+		Assert.NotNull (Worn (bean, "Hat"));
+	}
+
+	[Fact]
+	public void TheCharacterIsSavedOnlyOnceTheSavedOneIsPutOn () {
+		// Hidden before its first frame: the saved character is not overwritten
+		DesignerUI designer = Designer ("{\"Quote\":\"HI\"}", out Bean bean, 0);
+		designer.gameObject.SetActive (false);
+		Assert.Equal ("{\"Quote\":\"HI\"}", Data.loginResult.UserReadOnlyData["Char"].Value);
+		designer.gameObject.SetActive (true);
+		Frames (1);
+		Assert.Equal ("HI", designer.quoteField.text);
+
+		// A new player has none to put on, and theirs is saved
+		designer = Designer (null, out bean);
+		ShopManager.SetToSelected (ShopManager.GetIAPItem ("hat_crown"));
+		designer.gameObject.SetActive (false);
+		Assert.Contains ("hat_crown", Data.loginResult.UserReadOnlyData["Char"].Value);
 		designer.gameObject.SetActive (true);
 		Assert.NotNull (Worn (bean, "Hat"));
 	}

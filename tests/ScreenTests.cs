@@ -130,6 +130,12 @@ public class ScreenTests : Fresh {
 		Frames (6);
 		AudioManager.PlayFallShort ();
 		Assert.Equal (2, AudioManager.audioNormal.played.Count);
+
+		// The fight ends within 0.2 seconds: the next fight plays it again
+		UnityEngine.Object.Destroy (GameObject.Find ("Game"));
+		Add<Game> ("Game");
+		AudioManager.PlayFallShort ();
+		Assert.Equal (3, AudioManager.audioNormal.played.Count);
 	}
 
 	[Fact]
@@ -154,7 +160,7 @@ public class ScreenTests : Fresh {
 		Assert.Equal (1, AudioListener.volume);
 		AdManager.ShowVideo ();
 		Assert.False (loaded);
-		Assert.Equal (0, AudioListener.volume);
+		Assert.Equal (1, AudioListener.volume);
 
 		ads.gameObject.SendMessage ("OnApplicationFocus", false);
 		Assert.True (IronSource.Agent.paused);
@@ -210,6 +216,7 @@ public class ScreenTests : Fresh {
 	public void LevelThresholds () {
 		Assert.Equal (new[] { 0, 1, 1, 2, 39, 40 }, new[] { -1, 0, 29, 30, 3509, 3510 }.Select (Data.GetLevel));
 		Assert.True (Data.isMaxLevel (40));
+		Assert.Equal (new[] { 90f, 90f, 1f }, Data.GetLevelPercentage (3600));
 		Assert.False (Data.isMaxLevel (39));
 	}
 }
