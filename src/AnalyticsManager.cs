@@ -56,7 +56,7 @@ public class AnalyticsManager : MonoBehaviour {
 	/// </summary>
 	public static void ScreenVisit(string screenName) {
 		if (string.IsNullOrEmpty(screenName)) {
-			screenVisit["MusicOn"] = bool.Parse(PlayerPrefs.GetString("PlayMusic", "true"));
+			screenVisit["MusicOn"] = bool.Parse(PlayerPrefs.GetString(Data.musicPref, "true"));
 			AnalyticsEvent.Custom("ScreenVisit", screenVisit);
 		}
 		else {

@@ -62,7 +62,7 @@ public class UICreation : MonoBehaviour {
                 if (Data.loginResult.PlayerProfile == null)
                     Data.loginResult.PlayerProfile = new PlayerProfileModel() {DisplayName = nameText.text};
 
-                StartCoroutine(LoadAsync("03.Main"));
+                StartCoroutine(LoadAsync(Data.sceneMain));
             },
             error =>
             {
@@ -94,7 +94,7 @@ public class UICreation : MonoBehaviour {
     public void Back()
     {
         UIManager.ShowUiElement("Loading", "Beans");
-        StartCoroutine(LoadAsync("01.Login"));
+        StartCoroutine(LoadAsync(Data.sceneLogin));
     }
 
     private IEnumerator LoadAsync(string sceneName)
