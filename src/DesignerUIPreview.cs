@@ -33,7 +33,7 @@ public class DesignerUIPreview : MonoBehaviour {
 
 		// Instantiate the item prefabs based on the total of items
 		for (int i = 0; i < items.Count; i++) {
-			GameObject itemGo = Instantiate (itemPrefab) as GameObject;
+			GameObject itemGo = Instantiate (itemPrefab);
 			itemGo.transform.SetParent (container.transform, false);
 			itemGo.GetComponent<RectTransform> ().anchoredPosition = Vector2.zero;
 			// Zero-padded to three digits, e.g. i = 7 gives "IAPItem 007".

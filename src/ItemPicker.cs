@@ -71,7 +71,7 @@ public class ItemPicker : MonoBehaviour {
 
 					// Items ending in "none" returned above, leaving the slot empty after its old
 					// item was destroyed. The path is "Prefabs/<group>/<productId>".
-					currentItem = Instantiate (Resources.Load<Transform> ("Prefabs/"+tag+"/" +item.productId)) as Transform;
+					currentItem = Instantiate (Resources.Load<Transform> ("Prefabs/"+tag+"/" +item.productId));
 					// Holders look up their worn child by the name "Item", so it has to match.
 					currentItem.name = "Item";
 					currentItem.SetParent (currentHolder, false);

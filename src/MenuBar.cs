@@ -86,7 +86,7 @@ public class MenuBar : MonoBehaviour {
 		}
 
 		// Determine the aspect ratio of the current device
-		float deviceRatio = Screen.height > Screen.width ? (float)Screen.height / (float)Screen.width : (float)Screen.width / (float)Screen.height;
+		float deviceRatio = Screen.height > Screen.width ? (float)Screen.height / Screen.width : (float)Screen.width / Screen.height;
 
 		// Adjustments for 4:3 screens (1.33)
 		if (deviceRatio < 1.34) {
