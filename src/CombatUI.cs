@@ -142,8 +142,7 @@ public class CombatUI : MonoBehaviour {
 		sprite.Find ("shape").gameObject.SetActive (false);
 
 		// Show the full sprite
-		Transform m = sprite.Find ("full");
-		m.gameObject.SetActive (true);
+		sprite.Find ("full").gameObject.SetActive (true);
 
 		// Activate one move sprite on top
 		sprite.Find ("low").gameObject.SetActive (move == 0);

@@ -118,13 +118,11 @@ public class DesignerUI : MonoBehaviour {
 			outfit.Add (select [group][0]);
 		}
 
-		JsonObject obj = new JsonObject () {
+		return new JsonObject () {
 			{"Color", ColorUtility.ToHtmlStringRGB(colorChanger.body.color)},
 			{"Outfit", outfit},
 			{"Quote", quoteField.text}
 		};
-
-		return obj;
 	}
 
 	/// <summary>

@@ -36,7 +36,6 @@ public class ItemPicker : MonoBehaviour {
 					container.target.GetComponent<SpriteMeshInstance>().bones.CopyTo (bones, 0); 
 
 					// Find and show the asset for the relevant item holder
-					string tag = IAPManager.GetIAPObjectGroupName (item.productId);
 					// Includes inactive holders; exactly one holder must have a slotName equal to
 					// the group.
 					ItemHolder[] holders = container.target.GetComponentsInChildren<ItemHolder> (true);
@@ -45,10 +44,10 @@ public class ItemPicker : MonoBehaviour {
 					Transform currentItem = null;
 
 					// If supplied item parameter has no group, don't look for the holder
-					if (!string.IsNullOrEmpty (tag)) {
+					if (!string.IsNullOrEmpty (group)) {
 
 						// Find the relevant holder and his item
-						currentHolder = holders.SingleOrDefault (x => x.slotName.ToString () == tag).transform;
+						currentHolder = holders.SingleOrDefault (x => x.slotName.ToString () == group).transform;
 						currentItem = currentHolder.Find ("Item");
 
 						// Destroy the current item values, otherwise they will be reused, thus will break bone start/end position connection
@@ -71,7 +70,7 @@ public class ItemPicker : MonoBehaviour {
 
 					// Items ending in "none" returned above, leaving the slot empty after its old
 					// item was destroyed. The path is "Prefabs/<group>/<productId>".
-					currentItem = Instantiate (Resources.Load<Transform> ("Prefabs/"+tag+"/" +item.productId));
+					currentItem = Instantiate (Resources.Load<Transform> ("Prefabs/"+group+"/" +item.productId));
 					// Holders look up their worn child by the name "Item", so it has to match.
 					currentItem.name = "Item";
 					currentItem.SetParent (currentHolder, false);

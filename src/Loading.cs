@@ -38,14 +38,11 @@ public class Loading : MonoBehaviour {
 
 		while(t < duration) {
 			t += Time.deltaTime;
-			float alpha = t / duration;
-			alpha = Mathf.Lerp (from, to, alpha);
-			canvas.alpha = alpha;
+			canvas.alpha = Mathf.Lerp (from, to, t / duration);
 
 			yield return null;
 		}
 
-		t = 0f;
 		fade = null;
 
 		// Set raycasts so that menu will be clickable

@@ -33,8 +33,6 @@ public class MenuBar : MonoBehaviour {
 		// (1734-1080)/4 = 163.5 per tab, so the last tab sits at -654. There must be at least two
 		// buttons.
 		float canvasWidth = transform.root.GetComponent<Canvas>().GetComponent<RectTransform>().sizeDelta.x;
-		RectTransform canvasRect = transform.root.GetComponent<RectTransform> ();
-		float canvasMax = canvasRect.rect.x;
 
 		Transform buttonsHolder = transform.Find ("Menubar - Buttons");
 		buttons = new Transform[buttonsHolder.childCount];

@@ -259,6 +259,5 @@ namespace UnityEngine {
 	public sealed class RectTransform : Transform {
 		public Vector2 sizeDelta, anchoredPosition;
 		public Vector2 pivot = new Vector2 (0.5f, 0.5f);
-		public Rect rect => new Rect (-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 	}
 }

@@ -40,11 +40,6 @@ namespace UnityEngine {
 		public static Color white => new Color (1, 1, 1);
 	}
 
-	public struct Rect {
-		public float x, y, width, height;
-		public Rect (float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	}
-
 	public static class ColorUtility {
 		public static bool TryParseHtmlString (string htmlString, out Color color) {
 			color = default;
