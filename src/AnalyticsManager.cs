@@ -7,7 +7,7 @@ using UnityEngine.Analytics;
 /// by every caller.
 /// </summary>
 public class AnalyticsManager : MonoBehaviour {
-	private static Dictionary<string, object> dic = new Dictionary<string, object>();
+	private static Dictionary<string, object> eventData = new Dictionary<string, object>();
 	private static Dictionary<string, object> screenVisit = new Dictionary<string, object>();
 
 	static AnalyticsManager instance;
@@ -36,19 +36,19 @@ public class AnalyticsManager : MonoBehaviour {
 			return;
 		// One shared buffer is cleared before each event, so every event carries only its own
 		// parameters.
-		dic.Clear();
-		dic.Add("View", viewType);
-		AnalyticsEvent.Custom("FightNew", dic);
+		eventData.Clear();
+		eventData.Add("View", viewType);
+		AnalyticsEvent.Custom("FightNew", eventData);
 	}
 
 	public static void FightStart() {
 		Dictionary<string, List<string>> items = SIS.DBManager.GetAllSelected();
 
-		dic.Clear();
+		eventData.Clear();
 		// Only the first selected item of each category is reported.
 		foreach (string catKey in items.Keys)
-			dic.Add(catKey, items[catKey][0]);
-		AnalyticsEvent.Custom("FightStart", dic);
+			eventData.Add(catKey, items[catKey][0]);
+		AnalyticsEvent.Custom("FightStart", eventData);
 	}
 
 	/// <summary>

@@ -50,15 +50,15 @@ public class AudioManager : MonoBehaviour {
 	public static void Play(SFX sfx, int index = -1) {
 		AudioClip[] sounds = AudioManager.sounds[sfx];
 		string name = Enum.GetName(typeof(SFX), sfx);
-		int random = index == -1 ? UnityEngine.Random.Range(0, sounds.Length) : index;
+		int clipIndex = index == -1 ? UnityEngine.Random.Range(0, sounds.Length) : index;
 		// Names starting with "Bean" play on the pitched-up source, "UI_Game" names on the UI
 		// source, and all others on the normal source.
 		if (name.StartsWith("Bean"))
-			audioBean.PlayOneShot(sounds[random]);
+			audioBean.PlayOneShot(sounds[clipIndex]);
 		else if (name.StartsWith("UI_Game"))
-			audioUI.PlayOneShot(sounds[random]);
+			audioUI.PlayOneShot(sounds[clipIndex]);
 		else
-			audioNormal.PlayOneShot(sounds[random]);
+			audioNormal.PlayOneShot(sounds[clipIndex]);
 	}
 
 	public static void PlayAsset(AudioClip clip) {

@@ -106,12 +106,12 @@ public class Data
 	/// </summary>
 	public static float[] GetLevelPercentage(int totalXP) {
 		int level = GetLevel(totalXP);
-		int lvlMax = Mathf.Clamp(level - 1, 0, lvls.Length);
-		float xp = totalXP - lvls[lvlMax];
+		int lvlStart = Mathf.Clamp(level - 1, 0, lvls.Length);
+		float xp = totalXP - lvls[lvlStart];
 		// The top level has no next threshold: its XP so far is its span, so the bar is full.
 		if (isMaxLevel(level))
 			return new float[] { xp, xp, 1 };
-		float xpNext = lvls[level] - lvls[lvlMax];
+		float xpNext = lvls[level] - lvls[lvlStart];
 		float procent = (float)Math.Round(xp / xpNext, 2);
 		return new float[] { xp, xpNext, procent };
 	}

@@ -61,17 +61,17 @@ public class Loading : MonoBehaviour {
 
 		// Unity holds progress at 0.9 while allowSceneActivation is false, so the loop below waits
 		// for that value.
-		AsyncOperation asy = SceneManager.LoadSceneAsync (name, LoadSceneMode.Additive);
-		asy.allowSceneActivation = false;
+		AsyncOperation asyncLoad = SceneManager.LoadSceneAsync (name, LoadSceneMode.Additive);
+		asyncLoad.allowSceneActivation = false;
 
 		// Wait until the SceneManager finished loading the scene
-		while (asy.progress < 0.9f) {			
+		while (asyncLoad.progress < 0.9f) {			
 			yield return null;
 		}
 
 		// Let the scene activate
-		asy.allowSceneActivation = true;
-		yield return asy;
+		asyncLoad.allowSceneActivation = true;
+		yield return asyncLoad;
 
 		// Setup the new scene
 		SceneManager.SetActiveScene (SceneManager.GetSceneByName (name));

@@ -31,11 +31,11 @@ public class QuoteInput : MonoBehaviour {
 			// Breaks at the last space in the first 22 characters, e.g. a space at index 18 gives
 			// 18 characters, a newline, then the rest. With no space there is no break, and at
 			// most one break is ever added.
-			int origin = inputField.text.Substring (0, maxLineLength).LastIndexOf (' ');
+			int lastSpace = inputField.text.Substring (0, maxLineLength).LastIndexOf (' ');
 
-			if (origin >= 0)
-				text = inputField.text.Substring (0, origin) + "\n" +
-				inputField.text.Substring (origin + 1, inputField.text.Length - origin - 1);
+			if (lastSpace >= 0)
+				text = inputField.text.Substring (0, lastSpace) + "\n" +
+				inputField.text.Substring (lastSpace + 1, inputField.text.Length - lastSpace - 1);
 		}
 			
 		bubbleText.text = text;
